@@ -1,0 +1,71 @@
+using System.Diagnostics;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+using Android.Webkit;
+using Xamarin.Essentials;
+using Xunit;
+
+namespace telreTec.Tests
+{
+    // Each job started as Android starts it, on a new phone: Android 14, a tall display, a user who allows.
+    public class JobsTests
+    {
+        const string Login = "https://inforemote.example/login", Painel = "https://inforemote.example/painel";
+        readonly Application app = new();
+
+        public JobsTests()
+        {
+            Application.Context = app;
+            Application.UserAllows = true;
+            Build.VERSION.SdkInt = (BuildVersionCodes)34;
+            DeviceDisplay.MainDisplayInfo = new(1080, 2400, DisplayRotation.Rotation0);
+        }
+
+        NotificationManager Notifications => (NotificationManager)app.GetSystemService(Context.NotificationService);
+
+        MainActivity Launch(Intent intent = null)
+        {
+            app.StartActivity(intent ?? new Intent(app, typeof(MainActivity)));
+            return (MainActivity)app.Activities.Last();
+        }
+
+        [Fact]
+        public void Open_FirstTime_AsksPermissionsShowsToastAndLoadsLogin()
+        {
+            MainActivity activity = Launch();
+
+            Assert.StartsWith("Permita as notificações", Assert.Single(app.Toasts));
+            Assert.Empty(Notifications.Active);
+            Assert.Equal(Permission.Granted, activity.CheckSelfPermission(Android.Manifest.Permission.ForegroundServiceMediaPlayback));
+            Assert.Equal(WindowManagerFlags.KeepScreenOn, activity.Window.Flags);
+            WebSettings settings = activity.webview.Settings;
+            Assert.True(settings.JavaScriptEnabled && settings.DomStorageEnabled && !settings.MediaPlaybackRequiresUserGesture);
+            Assert.Equal(CacheModes.Normal, settings.CacheMode);
+            Assert.EndsWith(" telreTecApp/InfoRemote/v1.0", settings.UserAgentString);
+            Assert.Equal(Login, activity.webview.Url);
+        }
+
+        [Theory]
+        [InlineData(1080, 2400, DisplayRotation.Rotation0, ScreenOrientation.Portrait)]
+        [InlineData(2400, 1080, DisplayRotation.Rotation0, ScreenOrientation.Landscape)]
+        [InlineData(2400, 1080, DisplayRotation.Rotation90, ScreenOrientation.Portrait)]
+        public void Open_LandscapeOnlyWhenWideAtRotation0(double width, double height, DisplayRotation rotation, ScreenOrientation expected)
+        {
+            DeviceDisplay.MainDisplayInfo = new(width, height, rotation);
+
+            Assert.Equal(expected, Launch().RequestedOrientation);
+        }
+
+        [Fact]
+        public void AppLink_LoadsItsAddress()
+        {
+            string convite = "https://inforemote.example/convite";
+
+            Assert.Equal(convite, Launch(new Intent(Intent.ActionView) { Component = typeof(MainActivity), Data = Android.Net.Uri.Parse(convite) }).webview.Url);
+        }
+
+    }
+}
