@@ -67,5 +67,66 @@ namespace telreTec.Tests
             Assert.Equal(convite, Launch(new Intent(Intent.ActionView) { Component = typeof(MainActivity), Data = Android.Net.Uri.Parse(convite) }).webview.Url);
         }
 
+        [Fact]
+        public void Links_SameSiteStaysInWebView_OtherGoesToBrowser()
+        {
+            WebView webview = Launch().webview;
+
+            Assert.False(webview.WebViewClient.ShouldOverrideUrlLoading(webview, Painel));
+            Assert.True(webview.WebViewClient.ShouldOverrideUrlLoading(webview, "https://outro.example/ajuda"));
+            Assert.Equal("https://outro.example/ajuda", Launcher.Opened.Last());
+        }
+
+        [Fact]
+        public void LoadingPicture_ShownWhileLoading_WebViewShownAfterFirstPage()
+        {
+            MainActivity activity = Launch();
+            WebView webview = activity.webview;
+            View splash = activity.FindViewById<View>(Resource.Id.imgSplash);
+
+            webview.WebViewClient.OnPageStarted(webview, Login, null);
+            Assert.Equal((ViewStates.Invisible, ViewStates.Visible), (webview.Visibility, splash.Visibility));
+            webview.WebViewClient.OnPageFinished(webview, Login);
+            Assert.Equal((ViewStates.Visible, ViewStates.Invisible), (webview.Visibility, splash.Visibility));
+            webview.WebViewClient.OnPageStarted(webview, Painel, null);
+            Assert.Equal(ViewStates.Visible, splash.Visibility);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LoadError_LoadsErrorPageAndClearsHistory(bool sinceAndroid6)
+        {
+            MainActivity activity = Launch();
+            WebView webview = activity.webview;
+            webview.LoadUrl(Painel);
+
+            if (sinceAndroid6)
+            {
+                webview.WebViewClient.OnReceivedError(webview, null, new WebResourceError { ErrorCode = ClientError.Timeout, Description = "net::ERR_TIMED_OUT" });
+            }
+            else
+            {
+                webview.WebViewClient.OnReceivedError(webview, ClientError.Timeout, "net::ERR_TIMED_OUT", Painel);
+            }
+
+            Assert.Equal("file:///android_asset/error.html?url=aHR0cHM6Ly9pbmZvcmVtb3RlLmV4YW1wbGUvbG9naW4=&errorCode=VGltZW91dA==&errorDescription=bmV0OjpFUlJfVElNRURfT1VU", webview.Url);
+            Assert.False(webview.CanGoBack());
+            Assert.Equal(ViewStates.Invisible, activity.FindViewById<View>(Resource.Id.imgSplash).Visibility);
+            Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "Assets", "error.html")));
+        }
+
+        [Fact]
+        public void BackKey_GoesBackInHistory_StaysOnFirstPage()
+        {
+            MainActivity activity = Launch();
+            activity.webview.LoadUrl(Painel);
+
+            activity.OnBackPressed();
+            Assert.Equal(Login, activity.webview.Url);
+            activity.OnBackPressed();
+            Assert.Equal(Login, activity.webview.Url);
+        }
+
     }
 }
