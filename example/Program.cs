@@ -1,6 +1,7 @@
 // The start, doing Android's part on the stand-in: no argument is a tap on the launcher icon; an
 // https address is following that link, a VIEW intent to the activity whose [IntentFilter] matches
-// it. Then it prints what the phone shows.
+// it; "boot" is the BOOT_COMPLETED broadcast to the receivers that listen for it. Then it prints
+// what the phone shows.
 using System.Reflection;
 using Android.App;
 using Android.Content;
@@ -12,6 +13,14 @@ Type[] types = typeof(MainActivity).Assembly.GetTypes();
 if (args.Length == 0)
 {
     app.StartActivity(types.Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
+}
+else if (args[0] == "boot")
+{
+    foreach (Type receiver in types.Where(t => t.GetCustomAttribute<BroadcastReceiverAttribute>() != null && t.GetCustomAttribute<IntentFilterAttribute>()?.Actions.Contains(Intent.ActionBootCompleted) == true))
+    {
+        ((BroadcastReceiver)Activator.CreateInstance(receiver)).OnReceive(app, new Intent(Intent.ActionBootCompleted));
+    }
+    SpinWait.SpinUntil(() => app.Activities.Count > 0, 5000);
 }
 else
 {

@@ -128,5 +128,81 @@ namespace telreTec.Tests
             Assert.Equal(Login, activity.webview.Url);
         }
 
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PageMicrophone_GrantedOnlyWhenTheUserAllows(bool allows)
+        {
+            Build.VERSION.SdkInt = (BuildVersionCodes)32;
+            Application.UserAllows = allows;
+            var request = new PermissionRequest(new[] { "android.webkit.resource.AUDIO_CAPTURE" });
+
+            Launch().webview.WebChromeClient.OnPermissionRequest(request);
+
+            Assert.Equal(allows ? request.GetResources() : null, request.Granted);
+        }
+
+        [Fact]
+        public void Service_PostsItsOngoingNotificationOnce_TapOpensTheApp()
+        {
+            Launch().Finish();
+            MainActivity activity = Launch();
+
+            Notification notification = Notifications.Active[1820];
+            Assert.Equal(("1820", "InfoRemote", "O sistema está sendo executado.", true), (notification.ChannelId, notification.Title, notification.Text, notification.Ongoing));
+            Assert.Equal("InfoRemote", Notifications.Channels["1820"].Name);
+            Assert.Equal(Resource.Drawable.icon, notification.SmallIcon);
+            Assert.EndsWith("eldelor_padrao.png", notification.LargeIcon.File);
+            activity.startNotifications();
+            Assert.Same(notification, Notifications.Active[1820]);
+            notification.ContentIntent.Send();
+            Assert.IsType<MainActivity>(app.Activities[2]);
+        }
+
+        [Fact]
+        public void Service_OnAndroid8_NotificationWithDefaultsAndPriority()
+        {
+            Build.VERSION.SdkInt = BuildVersionCodes.O;
+            Launch();
+
+            Assert.Equal((-1, 2), (Notifications.Active[1820].Defaults, Notifications.Active[1820].Priority));
+        }
+
+        [Fact]
+        public void Close_StopsTheServiceAndBlanksTheWebView()
+        {
+            Launch().Finish();
+            MainActivity activity = Launch();
+
+            activity.Finish();
+
+            Assert.Empty(Notifications.Active);
+            Assert.Equal("data:text/html; charset=UTF-8,InfoRemote", activity.webview.Url);
+        }
+
+        [Fact]
+        public void Boot_AlarmOpensTheAppOnLogin()
+        {
+            new BootReceiver().OnReceive(app, new Intent(Intent.ActionBootCompleted));
+
+            Assert.True(SpinWait.SpinUntil(() => app.Activities.Count == 1, 2000));
+            Assert.Equal(Login, Assert.IsType<MainActivity>(app.Activities[0]).webview.Url);
+        }
+
+        [Theory]
+        [InlineData(DisplayRotation.Rotation90, ScreenOrientation.Landscape)]
+        [InlineData(DisplayRotation.Rotation0, ScreenOrientation.Portrait)]
+        public void Splash_OpensTheAppAfter650ms(DisplayRotation rotation, ScreenOrientation expected)
+        {
+            DeviceDisplay.MainDisplayInfo = new(2400, 1080, rotation);
+            var clock = Stopwatch.StartNew();
+
+            app.StartActivity(typeof(SplashActivity));
+
+            Assert.Equal(expected, app.Activities[0].RequestedOrientation);
+            Assert.True(SpinWait.SpinUntil(() => app.Activities.Count == 2, 5000));
+            Assert.InRange(clock.ElapsedMilliseconds, 650, 5000);
+            Assert.IsType<MainActivity>(app.Activities[1]);
+        }
     }
 }
