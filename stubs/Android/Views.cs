@@ -45,13 +45,13 @@ namespace Android.Views
 namespace Android.Widget
 {
     public class ImageView : Android.Views.View { }
-    public enum ToastLength { Short, Long }
+    public enum ToastLength { Long = 1 }
 
     public class Toast
     {
         string text;
         public static Toast MakeText(Context context, string text, ToastLength duration) => new() { text = text };
-        public void Show() => ((Application)Application.Context).Toasts.Add(text);
+        public void Show() => Context.App.Toasts.Add(text);
     }
 }
 

@@ -173,6 +173,7 @@ namespace telreTec.Tests
         {
             Launch().Finish();
             MainActivity activity = Launch();
+            Assert.NotEmpty(Notifications.Active);
 
             activity.Finish();
 
