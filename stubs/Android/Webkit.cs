@@ -36,7 +36,7 @@ namespace Android.Webkit
         public string UserAgentString = "Mozilla/5.0 (Linux; Android 14) Mobile Safari/537.36";
     }
 
-    public interface IWebResourceRequest { }
+    public interface IWebResourceRequest { bool IsForMainFrame { get; } }
 
     public class WebResourceError
     {

@@ -103,7 +103,7 @@ namespace telreTec.Tests
 
             if (sinceAndroid6)
             {
-                webview.WebViewClient.OnReceivedError(webview, null, new WebResourceError { ErrorCode = ClientError.Timeout, Description = "net::ERR_TIMED_OUT" });
+                webview.WebViewClient.OnReceivedError(webview, new Request(true), new WebResourceError { ErrorCode = ClientError.Timeout, Description = "net::ERR_TIMED_OUT" });
             }
             else
             {
@@ -115,6 +115,20 @@ namespace telreTec.Tests
             Assert.Equal(ViewStates.Invisible, activity.FindViewById<View>(Resource.Id.imgSplash).Visibility);
             Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "Assets", "error.html")));
         }
+
+        [Fact]
+        public void SubresourceError_KeepsPage()
+        {
+            WebView webview = Launch().webview;
+            webview.LoadUrl(Painel);
+
+            webview.WebViewClient.OnReceivedError(webview, new Request(false), new WebResourceError { ErrorCode = ClientError.Io });
+
+            Assert.Equal(Painel, webview.Url);
+            Assert.True(webview.CanGoBack());
+        }
+
+        record Request(bool IsForMainFrame) : IWebResourceRequest;
 
         [Fact]
         public void BackKey_GoesBackInHistory_StaysOnFirstPage()

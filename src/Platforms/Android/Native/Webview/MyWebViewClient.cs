@@ -77,7 +77,10 @@ namespace telreTec
 
         public override void OnReceivedError(WebView? webview, IWebResourceRequest? request, WebResourceError? error) //Android 6 acima
         {
-            displayError(webview, error.ErrorCode, error.Description);
+            if (request.IsForMainFrame)
+            {
+                displayError(webview, error.ErrorCode, error.Description);
+            }
         }
 #pragma warning restore CS0672
 
