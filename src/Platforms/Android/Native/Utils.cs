@@ -8,9 +8,7 @@ namespace telreTec
         {
             try
             {
-                byte[] bytes = System.Text.Encoding.ASCII.GetBytes(texto);
-                string Base64 = Convert.ToBase64String(bytes);
-                return Base64;
+                return Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(texto));
             }
             catch (Exception)
             {
