@@ -120,7 +120,7 @@ namespace Android.OS
     public class Bundle { }
     public interface IBinder { }
     public class Looper { }
-    public enum BuildVersionCodes { O = 26, Tiramisu = 33 }
+    public enum BuildVersionCodes { N = 24, O = 26, Tiramisu = 33 }
 
     public static class Build
     {

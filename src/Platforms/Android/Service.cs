@@ -70,7 +70,7 @@ namespace telreTec
 
                 // Se a versão do android for 8.0 ou superior ...
                 // ... Chama o Channel para fazer o disparo das notificações para android 8.0 acima
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     CreateNotificationChannel();
                 }
@@ -98,7 +98,7 @@ namespace telreTec
 
             // Finaliza os serviços
 
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 24)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 // Finaliza os serviços caso seja a versão 24 do android ou superior
                 StopForeground(StopForegroundFlags.Remove);
@@ -130,7 +130,7 @@ namespace telreTec
             //     Services = Adicionado na notificação inicial da aplicação 
             NotificationManager notificationManager = this.GetSystemService(Context.NotificationService) as NotificationManager;
 
-            if ((int)Android.OS.Build.VERSION.SdkInt > 26)
+            if (Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.O)
             {
                 // Create a notification channel for Android 8.0 and above
 
@@ -157,7 +157,7 @@ namespace telreTec
                    .SetColor(new System.Drawing.Color().ToArgb())
                    .Build();
 
-                if ((int)Android.OS.Build.VERSION.SdkInt > 33)
+                if (Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.Tiramisu)
                 {
                     StartForeground(NOTIFICATION_SERVICE_ID, notification, ForegroundService.TypeMicrophone | ForegroundService.TypeMediaPlayback);
                 }
