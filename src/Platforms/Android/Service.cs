@@ -123,7 +123,7 @@ namespace telreTec
         {
             Intent resultIntent = new Intent(this.ApplicationContext, typeof(MainActivity));
             resultIntent.SetFlags(ActivityFlags.SingleTop);
-            var stackBuilder = Android.App.PendingIntent.GetActivity(this.ApplicationContext, NOTIFICATION_SERVICE_ID, resultIntent, PendingIntentFlags.Immutable);
+            var pendingIntent = Android.App.PendingIntent.GetActivity(this.ApplicationContext, NOTIFICATION_SERVICE_ID, resultIntent, PendingIntentFlags.Immutable);
 
 
             // Chamada das notificações ao menu de navegação
@@ -153,7 +153,7 @@ namespace telreTec
                    .SetSound(null)  // Som da notificação
                    .SetContentTitle("InfoRemote")
                    .SetContentText("O sistema está sendo executado.")
-                   .SetContentIntent(stackBuilder)     // Ação ao clicar na notificação
+                   .SetContentIntent(pendingIntent)     // Ação ao clicar na notificação
                    .SetColor(new System.Drawing.Color().ToArgb())
                    .Build();
 
@@ -178,7 +178,7 @@ namespace telreTec
                     .SetSound(null)  // Som da notificação
                     .SetContentTitle("InfoRemote")
                     .SetContentText("O sistema está sendo executado.")
-                    .SetContentIntent(stackBuilder) // Ação ao clicar na notificação
+                    .SetContentIntent(pendingIntent) // Ação ao clicar na notificação
                     .SetPriority(2) // Prioridade máxima
                     .Build();
 
