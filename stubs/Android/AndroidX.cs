@@ -13,6 +13,8 @@ namespace AndroidX.Core.App
 {
     public static class NotificationCompat
     {
+        public const int PriorityMax = 2;
+
         public class Builder
         {
             readonly Notification notification = new();

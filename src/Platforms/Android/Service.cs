@@ -179,7 +179,7 @@ namespace telreTec
                     .SetContentTitle("InfoRemote")
                     .SetContentText("O sistema está sendo executado.")
                     .SetContentIntent(pendingIntent) // Ação ao clicar na notificação
-                    .SetPriority(2) // Prioridade máxima
+                    .SetPriority(NotificationCompat.PriorityMax) // Prioridade máxima
                     .Build();
 
                 StartForeground(NOTIFICATION_SERVICE_ID, notification);
