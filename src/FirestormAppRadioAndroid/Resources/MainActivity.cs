@@ -22,7 +22,7 @@ namespace telreTec
     {
         private readonly string wurl = "https://inforemote.example";
         public Android.Webkit.WebView webview;
-        public Android.Content.Intent intent;
+        public Android.Content.Intent serviceIntent;
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
@@ -33,7 +33,7 @@ namespace telreTec
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            intent = new Android.Content.Intent(ApplicationContext, Java.Lang.Class.FromType(typeof(Service)));
+            serviceIntent = new Android.Content.Intent(ApplicationContext, Java.Lang.Class.FromType(typeof(Service)));
 
             // Detecta se está no modo paisagem com a rotação natural do dispositivo
             if (DeviceDisplay.MainDisplayInfo.Width > DeviceDisplay.MainDisplayInfo.Height && DeviceDisplay.MainDisplayInfo.Rotation == DisplayRotation.Rotation0)
@@ -99,11 +99,11 @@ namespace telreTec
 
             if (Android.OS.Build.VERSION.SdkInt > Android.OS.BuildVersionCodes.O)
             {
-                StartForegroundService(intent);
+                StartForegroundService(serviceIntent);
             }
             else
             {
-                StartService(intent);
+                StartService(serviceIntent);
             }
         }
 
@@ -125,7 +125,7 @@ namespace telreTec
 
         protected override void OnDestroy()
         {
-            StopService(intent);
+            StopService(serviceIntent);
 
             webview.LoadData("InfoRemote", "text/html; charset=UTF-8", null);
 
