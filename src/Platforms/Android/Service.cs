@@ -26,7 +26,7 @@ namespace telreTec
         // Definindo um valor "boleano" para identificar se o serviço está rodando ou parado
         bool IsStarted;
         // Definindo os delays para iniciar cada um dos serviços
-        int DELAY_BETWEEN_LOG_MESSAGES = 5000;
+        int DELAY_BETWEEN_TICKS = 5000;
         // Definindo os IDs dos serviços
         int NOTIFICATION_SERVICE_ID = 1820;
         string NOTIFICATION_CHANNEL_ID = "1820";
@@ -50,7 +50,7 @@ namespace telreTec
                     // ... Executa uma função que está dentro do próprio aplicativo
                     functionMethod();
                     // Executa o "PostDelayed" para adicionar o item dentro do looping da thread do "Handler"
-                    handler.PostDelayed(runnable, DELAY_BETWEEN_LOG_MESSAGES);
+                    handler.PostDelayed(runnable, DELAY_BETWEEN_TICKS);
                 }
             });
         }
@@ -79,7 +79,7 @@ namespace telreTec
                 DispatchNotification_RegisterService();
 
                 // Executa o "PostDelayed" para adicionar o item dentro do looping da thread do "Handler"
-                handler.PostDelayed(runnable, DELAY_BETWEEN_LOG_MESSAGES);
+                handler.PostDelayed(runnable, DELAY_BETWEEN_TICKS);
                 // Serviço iniciado
                 IsStarted = true;
             }
