@@ -10,13 +10,13 @@ using Xunit;
 
 namespace telreTec.Tests
 {
-    // Each job started as Android starts it, on a new phone: Android 14, a tall display, a user who allows.
-    public class JobsTests
+    // Each part of the app started as Android starts it, on a new phone: Android 14, a tall display, a user who allows.
+    public class AppTests
     {
         const string Login = "https://inforemote.example/login", Painel = "https://inforemote.example/painel";
         readonly Application app = new();
 
-        public JobsTests()
+        public AppTests()
         {
             Application.Context = app;
             Application.UserAllows = true;
