@@ -4,7 +4,7 @@ using Android.Content;
 namespace telreTec
 {
     [BroadcastReceiver(Enabled = true, Exported = true)]
-    [IntentFilter(new[] { "android.intent.action.BOOT_COMPLETED" }, Categories = new[] { Intent.CategoryDefault }, Priority = int.MaxValue)]
+    [IntentFilter(new[] { Intent.ActionBootCompleted }, Categories = new[] { Intent.CategoryDefault }, Priority = int.MaxValue)]
     public class BootReceiver : BroadcastReceiver
     {
         public override void OnReceive(Context context, Intent intent)
